@@ -1,0 +1,29 @@
+using System;
+
+namespace everdrive3x.Hardware
+{
+    /// <summary>
+    /// Same capabilities as ED-64-R2 with half the memory, 4 MB, and device id 4.
+    /// </summary>
+    class ProfileED32R2 : ProfileED64R2
+    {
+        public ProfileED32R2(int firm_ver):base(firm_ver)
+        {
+        }
+
+        public override int MemorySize 
+        {
+            get { return (1024 * 1024 * 4); }
+        }
+
+        public override String Name
+        {
+            get { return "ED-32-R2"; }
+        }
+
+        public override int ID
+        {
+            get { return 4; }
+        }
+    }
+}

@@ -57,6 +57,9 @@ namespace everdrive3x
             this.button_erase_flash = new System.Windows.Forms.Button();
             this.button_read_eeprom = new System.Windows.Forms.Button();
             this.button_read_header = new System.Windows.Forms.Button();
+            this.button_clean = new System.Windows.Forms.Button();
+            this.button_reset_device = new System.Windows.Forms.Button();
+            this.button_clean_console = new System.Windows.Forms.Button();
             this.openFileDialog_hex = new System.Windows.Forms.OpenFileDialog();
             this.saveFileDialog_hex = new System.Windows.Forms.SaveFileDialog();
             this.groupBox1.SuspendLayout();
@@ -131,6 +134,7 @@ namespace everdrive3x
             // 
             // groupBox_info
             // 
+            this.groupBox_info.Controls.Add(this.button_clean_console);
             this.groupBox_info.Controls.Add(this.textBox_traf);
             this.groupBox_info.Controls.Add(this.textBox_time);
             this.groupBox_info.Controls.Add(this.textBox_speed);
@@ -152,6 +156,16 @@ namespace everdrive3x
             this.textBox_traf.Tag = "";
             this.textBox_traf.Text = "traffic";
             this.textBox_traf.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
+            // 
+            // button_clean_console
+            // 
+            this.button_clean_console.Location = new System.Drawing.Point(324, 305);
+            this.button_clean_console.Name = "button_clean_console";
+            this.button_clean_console.Size = new System.Drawing.Size(105, 23);
+            this.button_clean_console.TabIndex = 5;
+            this.button_clean_console.Text = "clean console";
+            this.button_clean_console.UseVisualStyleBackColor = true;
+            this.button_clean_console.Click += new System.EventHandler(this.button_clean_console_Click);
             // 
             // textBox_time
             // 
@@ -265,6 +279,8 @@ namespace everdrive3x
             // 
             // groupBox2
             // 
+            this.groupBox2.Controls.Add(this.button_reset_device);
+            this.groupBox2.Controls.Add(this.button_clean);
             this.groupBox2.Controls.Add(this.button_make_game_pack);
             this.groupBox2.Controls.Add(this.button_cheats);
             this.groupBox2.Controls.Add(this.button_read_firmware);
@@ -289,6 +305,26 @@ namespace everdrive3x
             this.button_make_game_pack.Text = "make game pack";
             this.button_make_game_pack.UseVisualStyleBackColor = true;
             this.button_make_game_pack.Click += new System.EventHandler(this.button_make_game_pack_Click);
+            // 
+            // button_clean
+            // 
+            this.button_clean.Location = new System.Drawing.Point(6, 193);
+            this.button_clean.Name = "button_clean";
+            this.button_clean.Size = new System.Drawing.Size(113, 23);
+            this.button_clean.TabIndex = 20;
+            this.button_clean.Text = "clean port";
+            this.button_clean.UseVisualStyleBackColor = true;
+            this.button_clean.Click += new System.EventHandler(this.button_clean_Click);
+            // 
+            // button_reset_device
+            // 
+            this.button_reset_device.Location = new System.Drawing.Point(6, 222);
+            this.button_reset_device.Name = "button_reset_device";
+            this.button_reset_device.Size = new System.Drawing.Size(113, 23);
+            this.button_reset_device.TabIndex = 21;
+            this.button_reset_device.Text = "reset device";
+            this.button_reset_device.UseVisualStyleBackColor = true;
+            this.button_reset_device.Click += new System.EventHandler(this.button_reset_device_Click);
             // 
             // button_cheats
             // 
@@ -417,6 +453,9 @@ namespace everdrive3x
         public System.Windows.Forms.CheckBox checkBox_verification;
         public System.Windows.Forms.OpenFileDialog openFileDialog_hex;
         public System.Windows.Forms.SaveFileDialog saveFileDialog_hex;
+        private System.Windows.Forms.Button button_clean;
+        private System.Windows.Forms.Button button_reset_device;
+        private System.Windows.Forms.Button button_clean_console;
 
 
     }

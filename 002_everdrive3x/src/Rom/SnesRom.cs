@@ -5,7 +5,8 @@ using everdrive3x.Misc;
 namespace everdrive3x.Rom
 {
     /// <summary>
-    /// The constructor always throws, so no SNES image is ever built by this class.
+    /// SNES image, recognised by a valid checksum pair in its internal header at 0x7FC0 (LoROM) or
+    /// 0xFFC0 (HiROM), after an optional 512-byte copier header; anything else throws.
     /// </summary>
     class SnesRom : RomInterface
     {
@@ -22,6 +23,31 @@ namespace everdrive3x.Rom
 
         public SnesRom(byte[] src, int offset, int len)
         {
+            int[] headers = { 0x7FC0, 0xFFC0 };
+
+            for (int copier = 0; copier <= 512; copier += 512)
+            {
+                foreach (int header in headers)
+                {
+                    if (copier + header + 0x20 > len || !isSnesCrc(src, offset + copier + header + 0x1C))
+                    {
+                        continue;
+                    }
+
+                    rom_type = header == 0x7FC0 ? ROM_TYPE_LO : ROM_TYPE_HI;
+                    bin_data = new byte[len - copier];
+                    Array.Copy(src, offset + copier, bin_data, 0, bin_data.Length);
+                    rom_name = DataTool.getHeaderString(bin_data, header, 21);
+                    declarated_size = 1024 << bin_data[header + 0x17];
+                    platform = "SNES";
+                    // country 0 is Japan, 1 North America, the others PAL countries
+                    int country = bin_data[header + 0x19];
+                    rom_region = country == 0 ? "J" : country == 1 ? "U" : "E";
+                    config = new byte[0];
+                    return;
+                }
+            }
+
             throw new Exception("non SNES rom format");
         }
 

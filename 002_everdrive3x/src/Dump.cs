@@ -100,6 +100,8 @@ namespace everdrive3x
 
                 main_form.addToConsole("start dumping...");
                 dumping();
+                // A stopped run ends here, silently, instead of reporting itself done.
+                if (!thread_state) return;
                 main_form.addToConsole("OK: dumping done");
             }
             catch (Exception ex)

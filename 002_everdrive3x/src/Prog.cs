@@ -114,6 +114,8 @@ namespace everdrive3x
                 }
                 
                 programming();
+                // A stopped run ends here, silently, instead of reporting itself done.
+                if (!thread_state) return;
 
                 main_form.addToConsole("OK: programming done");
 

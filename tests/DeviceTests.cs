@@ -193,12 +193,18 @@ namespace Tests
         [Fact]
         public void Codes_from_the_dialog_are_applied_on_write_and_cleaned_after()
         {
-            Find(form.cheats, "textBox_code").Text = "SCRA-BJX0";
-            form.cheats.Show();
-            ((Button)Find(form.cheats, "button_add")).PerformClick();
-            ((CheckBox)Find(form.cheats, "checkBox_clean")).Checked = true;
+            System.Windows.Forms.Timer user = new System.Windows.Forms.Timer();
+            user.Tick += (sender, e) =>
+            {
+                user.Stop();
+                Find(form.cheats, "textBox_code").Text = "SCRA-BJX0";
+                ((Button)Find(form.cheats, "button_add")).PerformClick();
+                ((CheckBox)Find(form.cheats, "checkBox_clean")).Checked = true;
+                form.cheats.Close();
+            };
+            user.Start();
+            ((Button)Find(form, "button_cheats")).PerformClick();
             Assert.Equal("SCRA-BJX0   009C76:5478", ((ListBox)Find(form.cheats, "listBox_codes")).Items[0]);
-            form.cheats.Hide();
 
             Write(Images.Save("codes.bin", Images.SegaBin(0x40000, "CODE GAME")), false);
             Assert.Contains("gg code apply: SCRA-BJX0", Find(form, "richTextBox_console").Text);

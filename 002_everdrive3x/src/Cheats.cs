@@ -41,7 +41,8 @@ namespace everdrive3x
         /// </summary>
         public void cleanIfNeed()
         {
-            if (listBox_codes.InvokeRequired)
+            // A dialog that was closed has no window left to invoke on.
+            if (this.IsHandleCreated && listBox_codes.InvokeRequired)
             {
                 this.Invoke(new cleanIfNeedDlg(cleanIfNeed));
                 return;
@@ -72,9 +73,9 @@ namespace everdrive3x
                     gg_code = engine.hexToGGStr(textBox_code.Text);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                MessageBox.Show("bad code: " + ex.Message);
+                MessageBox.Show("bad code, neither XXXX-XXXX nor AAAAAA:VVVV: " + textBox_code.Text);
                 return;
             }
 

@@ -4,11 +4,12 @@ machines lack). It opens a pseudo-terminal, links it as /dev/ttyUSB<N> so that t
 port search finds it, and answers the protocol of Hardware/DeviceControl.cs: 0x2d, a command
 byte, a big-endian payload; 'k' means OK. It keeps real state: cartridge flash of the profile's
 size, a current address, a 256-byte EEPROM and a firmware memory. Like the device it runs its
-application only at 921600 baud and its bootloader only at 19200; bytes at another rate are lost.
+application only at 921600 baud and its bootloader only at 19200, at the speed of that rate;
+bytes at another rate are lost.
 Mono's SerialPort needs ptyfix.so preloaded to open a pseudo-terminal (see README).
 Usage: device_emulator.py [--id 5] [--version 9] [--boot-version 2]; stop it with Ctrl-C.
 """
-import argparse, binascii, os, select, signal, sys, termios, tty
+import argparse, binascii, os, select, signal, sys, termios, time, tty
 
 MEMORY_SIZE = {5: 8 << 20, 6: 4 << 20, 7: 64 << 20, 8: 8 << 20}
 ERASE_BLOCK = 0x10000
@@ -163,7 +164,10 @@ def main():
                 last_baud = baud
             if baud != (termios.B19200 if device.boot else termios.B921600):
                 continue
+            rate = 19200 if device.boot else 921600
             reply = device.feed(data)
+            # the serial line carries 10 bits a byte at the rate in force
+            time.sleep((len(data) + len(reply)) * 10.0 / rate)
             while reply:
                 reply = reply[os.write(master, reply):]
     except KeyboardInterrupt:

@@ -217,7 +217,7 @@ namespace Tests
         public void Stop_ends_a_long_write()
         {
             form.checkBox_verification.Checked = false;
-            Run(() => Field<Prog>("prog").start(Images.Save("long.bin", Images.SegaBin(0x800000, "LONG GAME"))), "start programming...", true);
+            Run(() => Field<Prog>("prog").start(Images.Save("long.bin", Images.SegaBin(0x100000, "LONG GAME"))), "start programming...", true);
             Assert.False(Find(form, "button_prog").Enabled);
             ((Button)Find(form, "button_stop")).PerformClick();
             Assert.True(Find(form, "button_prog").Enabled);

@@ -60,7 +60,7 @@ namespace Tests
             Assert.Equal("009C76:5478", gg.GGToHexStr("SCRA-BJX0"));
             Assert.Equal("009C76:6002", gg.GGToHexStr("alra aa50"));
             Assert.Equal("SCRA-BJX0", gg.hexToGGStr("009C76:5478"));
-            Assert.Equal("ALRA-AA50", gg.hexToGGStr("009c765478".Replace("5478", "6002")));
+            Assert.Equal("ALRA-AA50", gg.hexToGGStr("009c76 6002"));
         }
 
         [Fact]

@@ -120,6 +120,13 @@ namespace Tests
             console = Click("button_detect", "DEVICE multigame support");
             Assert.Contains("DEVICE name: NUS programmer", console);
             Assert.Contains("DEVICE firmware: 3", console);
+
+            StopEmulator();
+            StartEmulator("--id 6");
+            Device device = Device.searchDevice();
+            device.close();
+            Assert.Equal("ED-32-R2", device.Profile.Name);
+            Assert.Equal(DeviceList.ID_ED32R2, device.Profile.ID);
         }
 
         [Fact]

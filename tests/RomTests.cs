@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Text;
+using everdrive3x.Fusion;
 using everdrive3x.GG;
 using everdrive3x.Misc;
 using everdrive3x.Rom;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace Tests
@@ -51,6 +54,37 @@ namespace Tests
             byte[] n64 = new byte[0x20000];
             new byte[] { 0x80, 0x37, 0x12, 0x40 }.CopyTo(n64, 0);
             Assert.Equal("N64", RomTools.loadrRom(Images.Save("n64.z64", n64)).Platform);
+        }
+
+        [Fact]
+        public void Sms_image_is_padded_up_to_whole_256_byte_pages()
+        {
+            byte[] sms = new byte[0x10064];
+            Encoding.ASCII.GetBytes("TMR SEGA").CopyTo(sms, 0x7FF0);
+            sms[0x10063] = 0x5A;
+            RomInterface rom = RomTools.loadrRom(Images.Save("odd.sms", sms));
+
+            Assert.Equal(SmsRom.ROM_TYPE_SMS, rom.RomType);
+            Assert.Equal(0x10100, rom.BinData.Length);
+            Assert.Equal(0x10100, rom.DeclaratedSize);
+            Assert.Equal(0x5A, rom.BinData[0x10063]);
+        }
+
+        [Fact]
+        public void Pack_rom_loads_a_file_open_elsewhere_for_reading_and_refuses_a_zip_without_a_rom()
+        {
+            string bin = Images.Save("shared.bin", Images.SegaBin(0x40000, "SHARED GAME"));
+            using (new FileStream(bin, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal("SHARED GAME", new FusionRom(bin, "default").Name);
+
+            string zip = Path.Combine(Path.GetTempPath(), "edtest_text.zip");
+            using (ZipOutputStream z = new ZipOutputStream(File.Create(zip)))
+            {
+                z.PutNextEntry(new ZipEntry("readme.txt"));
+                z.Write(new byte[] { 1, 2, 3 }, 0, 3);
+            }
+            Exception ex = Assert.Throws<Exception>(() => new FusionRom(zip, "default"));
+            Assert.StartsWith("can not load rom", ex.Message);
         }
 
         [Fact]

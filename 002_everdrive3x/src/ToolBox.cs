@@ -26,9 +26,10 @@ namespace everdrive3x
             main.lockInterface(true, true);
             main.addToConsole("---------------------------------------------------");
 
+            Hardware.Device device = null;
             try
             {
-                Hardware.Device device = Hardware.Device.searchDevice();
+                device = Hardware.Device.searchDevice();
                 Rom.RomInterface rom_header = Rom.RomHeader.getHeader(device);
 
                 main.addToConsole("ROM platform: " + rom_header.Platform);
@@ -40,6 +41,9 @@ namespace everdrive3x
             }
             catch (Exception ex)
             {
+                if (device != null)
+                    device.close();
+
                 main.addToConsole("ERROR: " + ex.Message);
             }
 
@@ -63,9 +67,10 @@ namespace everdrive3x
             // others from being cleared.
             for (int i = 0; i < port_names.Length; i++)
             {
+                System.IO.Ports.SerialPort dev = null;
                 try
                 {
-                    System.IO.Ports.SerialPort dev = new System.IO.Ports.SerialPort(port_names[i]);
+                    dev = new System.IO.Ports.SerialPort(port_names[i]);
                     dev.Open();
                     dev.WriteTimeout = 200;
                     dev.ReadTimeout = 200;
@@ -76,7 +81,11 @@ namespace everdrive3x
                     dev.Close();
                 }
                 catch (Exception)
-                { continue; }
+                {
+                    if (dev != null)
+                        dev.Close();
+                    continue;
+                }
             }//for
 
             try
@@ -120,6 +129,7 @@ namespace everdrive3x
 
         public void readEeprom()
         {
+            Hardware.Device device = null;
             try
             {
                 main.addToConsole("---------------------------------------------------");
@@ -130,7 +140,7 @@ namespace everdrive3x
                 int count = 16;
                 int len = 16;
                 byte[] data = new byte[count * len];
-                Hardware.Device device = Hardware.Device.searchDevice();
+                device = Hardware.Device.searchDevice();
 
                 for (int i = 0; i < data.Length; i++)
                     data[i] = (byte)device.Control.readEeprom(i);
@@ -143,6 +153,9 @@ namespace everdrive3x
             }
             catch (Exception ex)
             {
+                if (device != null)
+                    device.close();
+
                 main.addToConsole("ERROR: " + ex.Message);
             }
 
@@ -151,13 +164,14 @@ namespace everdrive3x
 
         public void eraseFlash()
         {
+            Hardware.Device device = null;
             try
             {
                 main.lockInterface(true, true);
                 main.addToConsole("---------------------------------------------------");
 
                 main.addToConsole("search device...");
-                Hardware.Device device = Hardware.Device.searchDevice();
+                device = Hardware.Device.searchDevice();
                 main.addToConsole("OK: device detected");
 
                 main.addToConsole("erasing...");
@@ -178,6 +192,9 @@ namespace everdrive3x
             }
             catch (Exception ex)
             {
+                if (device != null)
+                    device.close();
+
                 main.addToConsole("ERROR: " + ex.Message);
             }
 
@@ -219,12 +236,12 @@ namespace everdrive3x
             main.lockInterface(true, true);
             main.addToConsole("---------------------------------------------------");
 
+            Hardware.Device device = null;
             try
             {
                 Misc.HexFile firmware = Misc.HexFile.makeFromHexFile(main.openFileDialog_hex.FileName);
 
                 main.addToConsole("search bootloader...");
-                Hardware.Device device = null;
                 // If no bootloader answers, the code finds the running device, resets it so it
                 // comes back in the bootloader, and searches again. A failed reset is ignored,
                 // because the device can drop the link while it resets.
@@ -307,7 +324,7 @@ namespace everdrive3x
                     device.Control.bootReadPage(read_back, i * page_size, page_size);
                 }
 
-                // Throws at the first differing byte. The port is not closed on this path.
+                // Throws at the first differing byte. The catch below closes the port.
                 for (int i = 0; i < rom_sourse.Length; i++)
                     if (rom_sourse[i] != read_back[i])
                         throw new Exception("verification failed: addr = " + i + ", real = 0x" + Misc.DataTool.byteToHex(rom_sourse[i])
@@ -318,6 +335,9 @@ namespace everdrive3x
             }
             catch (Exception ex)
             {
+                if (device != null)
+                    device.close();
+
                 main.addToConsole("ERROR: " + ex.Message);
             }
 
@@ -329,10 +349,10 @@ namespace everdrive3x
             main.lockInterface(true, true);
             main.addToConsole("---------------------------------------------------");
 
+            Hardware.Device device = null;
             try
             {
                 main.addToConsole("search bootloader...");
-                Hardware.Device device = null;
                 try
                 {//try search bootloander
                     device = Hardware.Device.searchBootLoader();
@@ -378,13 +398,22 @@ namespace everdrive3x
                 Misc.HexFile firmware = Misc.HexFile.makeFromBunary(data, 0, data.Length);
                 string name = main.saveFileDialog_hex.FileName;
                 FileStream f = File.Create(name);
-                f.Write(firmware.toHex(), 0, firmware.toHex().Length);
-                f.Close();
+                try
+                {
+                    f.Write(firmware.toHex(), 0, firmware.toHex().Length);
+                }
+                finally
+                {
+                    f.Close();
+                }
 
                 main.addToConsole("done");
             }
             catch (Exception ex)
             {
+                if (device != null)
+                    device.close();
+
                 main.addToConsole("ERROR: " + ex.Message);
             }
 

@@ -156,32 +156,38 @@ namespace everdrive3x.Fusion
 
             FileStream sw = new FileStream(saveFileDialog1.FileName, FileMode.Create);
 
-            // Building FusionApp sorts the romset and rewrites each ROM's Idx.
-            FusionApp fusion_app = new FusionApp(romset);
-
-            // fusion header
-            sw.WriteByte((byte)'M');
-            sw.WriteByte((byte)'D');
-            sw.WriteByte((byte)'F');
-            sw.WriteByte((byte)'U');
-            sw.WriteByte((byte)'S');
-            sw.WriteByte((byte)(0x02 + fusion_app.Header.Length));
-
-            if(checkBox_game_loader.Checked)
+            try
             {
-                sw.WriteByte(SELECT_MODE_LOADER);
+                // Building FusionApp sorts the romset and rewrites each ROM's Idx.
+                FusionApp fusion_app = new FusionApp(romset);
+
+                // fusion header
+                sw.WriteByte((byte)'M');
+                sw.WriteByte((byte)'D');
+                sw.WriteByte((byte)'F');
+                sw.WriteByte((byte)'U');
+                sw.WriteByte((byte)'S');
+                sw.WriteByte((byte)(0x02 + fusion_app.Header.Length));
+
+                if(checkBox_game_loader.Checked)
+                {
+                    sw.WriteByte(SELECT_MODE_LOADER);
+                }
+                else
+                {
+                    sw.WriteByte(SELECT_MODE_RESET);
+                }
+
+                // The count includes the loader when it is checked.
+                sw.WriteByte((byte)romset.GetRomset.Length);
+
+                sw.Write(fusion_app.Header, 0, fusion_app.Header.Length);
+                sw.Write(fusion_app.RomData, 0, fusion_app.RomData.Length);
             }
-            else
+            finally
             {
-                sw.WriteByte(SELECT_MODE_RESET);
+                sw.Close();
             }
-
-            // The count includes the loader when it is checked.
-            sw.WriteByte((byte)romset.GetRomset.Length);
-
-            sw.Write(fusion_app.Header, 0, fusion_app.Header.Length);
-            sw.Write(fusion_app.RomData, 0, fusion_app.RomData.Length);
-            sw.Close();
         }
 
         private void button_rename_Click(object sender, EventArgs e)

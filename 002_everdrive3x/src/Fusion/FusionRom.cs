@@ -54,11 +54,12 @@ namespace everdrive3x.Fusion
         {
             byte[] file_src = null;
 
-            FileStream rom_file = new FileStream(filename, FileMode.Open);
+            FileStream rom_file = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
             // 4 * 1024 * 1024 * 8 is 32 MiB.
             if (rom_file.Length > 4 * 1024 * 1024 * 8)
             {
+                rom_file.Close();
                 throw new RomFormatException("file to big");
             }
             file_src = new byte[rom_file.Length];
@@ -92,6 +93,8 @@ namespace everdrive3x.Fusion
                     break;
                 }
 
+                if (entry == null) break;
+
                 try
                 {
                     if (!entry.ToString().Contains(".bin") &&
@@ -119,6 +122,12 @@ namespace everdrive3x.Fusion
                 catch (RomFormatException)
                 {
                     continue;
+                }
+                catch (Exception)
+                {
+                    rom_zip_file.Close();
+                    file_steam.Close();
+                    throw;
                 }
 
                 // The entry name is recorded only for the entry that loaded.
@@ -150,8 +159,8 @@ namespace everdrive3x.Fusion
             int size = src.Length;
 
             // Halving lands exactly on 256 KiB only when the length is 256 KiB times a power of
-            // two.
-            for (; size > 256 * 1024 && size != (256 * 1024); size >>= 1) { }
+            // two. An odd length stops it, so 512 KiB + 1 is padded to 1 MiB.
+            for (; size > 256 * 1024 && size != (256 * 1024) && size % 2 == 0; size >>= 1) { }
 
             if (size != (256 * 1024))
             {

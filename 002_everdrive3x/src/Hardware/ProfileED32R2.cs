@@ -3,7 +3,7 @@ using System;
 namespace everdrive3x.Hardware
 {
     /// <summary>
-    /// Same capabilities as ED-64-R2 with half the memory, 4 MB, and device id 4.
+    /// Same capabilities as ED-64-R2 with half the memory, 4 MB, and device id 6.
     /// </summary>
     class ProfileED32R2 : ProfileED64R2
     {
@@ -23,7 +23,7 @@ namespace everdrive3x.Hardware
 
         public override int ID
         {
-            get { return 4; }
+            get { return 6; }
         }
     }
 }

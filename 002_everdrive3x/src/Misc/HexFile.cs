@@ -55,46 +55,54 @@ namespace everdrive3x.Misc
             hex = new HexData(1024);
             int len = 0;
 
-            while (true)
+            try
             {
-                // A file that ends without a type-1 end record is rejected.
-                int ch = file.ReadByte();
-                if (ch == -1)
+                while (true)
                 {
-                    file.Close();
-                    throw new Exception("unexpected end of hex file");
+                    // A file that ends without a type-1 end record is rejected.
+                    int ch = file.ReadByte();
+                    if (ch == -1)
+                    {
+                        file.Close();
+                        throw new Exception("unexpected end of hex file");
+                    }
+                    // Any character outside a record, such as a line break, is skipped until the
+                    // next ':'.
+                    if (ch != ':') continue;
+
+                    crc_calc = 0;
+                    blk_len = DataTool.readHexByte(file);
+                    addr = DataTool.readHexByte(file) << 8;
+                    addr |= DataTool.readHexByte(file);
+                    frame_type = DataTool.readHexByte(file);
+
+                    // A record is valid when the checksum byte equals minus the byte sum of
+                    // length, address, type and data.
+                    crc_calc -= (byte)blk_len;
+                    crc_calc -= (byte)(addr >> 8);
+                    crc_calc -= (byte)(addr & 0xff);
+                    crc_calc -= (byte)frame_type;
+
+                    for (int i = 0; i < blk_len; i++)
+                    {
+                        buff[i] = (byte)DataTool.readHexByte(file);
+                        crc_calc -= buff[i];
+                    }
+
+                    crc_read = (byte)DataTool.readHexByte(file);
+                    if (crc_calc != crc_read) throw new Exception("bad hex crc: calc = " + crc_calc + ", read = " + crc_read);
+
+                    // Type 1 ends the file. Other non-data types are ignored, so addresses stay
+                    // 16-bit.
+                    if (frame_type == 1) break;
+                    if (frame_type != 0) continue;
+                    hex.setData(buff, len++, blk_len, addr);
                 }
-                // Any character outside a record, such as a line break, is skipped until the next
-                // ':'.
-                if (ch != ':') continue;
-
-                crc_calc = 0;
-                blk_len = DataTool.readHexByte(file);
-                addr = DataTool.readHexByte(file) << 8;
-                addr |= DataTool.readHexByte(file);
-                frame_type = DataTool.readHexByte(file);
-
-                // A record is valid when the checksum byte equals minus the byte sum of length,
-                // address, type and data.
-                crc_calc -= (byte)blk_len;
-                crc_calc -= (byte)(addr >> 8);
-                crc_calc -= (byte)(addr & 0xff);
-                crc_calc -= (byte)frame_type;
-
-                for (int i = 0; i < blk_len; i++)
-                {
-                    buff[i] = (byte)DataTool.readHexByte(file);
-                    crc_calc -= buff[i];
-                }
-
-                crc_read = (byte)DataTool.readHexByte(file);
-                if (crc_calc != crc_read) throw new Exception("bad hex crc: calc = " + crc_calc + ", read = " + crc_read);
-
-                // Type 1 ends the file. Other non-data types are ignored, so addresses stay
-                // 16-bit.
-                if (frame_type == 1) break;
-                if (frame_type != 0) continue;
-                hex.setData(buff, len++, blk_len, addr);
+            }
+            catch (Exception)
+            {
+                file.Close();
+                throw;
             }
 
             // Trims the 1024-slot buffer to the records actually read.

@@ -46,14 +46,22 @@ namespace everdrive3x.Misc
                         file_r = new byte[zip.Length];
                         // A single Read call may return fewer bytes than requested; the result is
                         // not checked.
-                        zip.Read(file_r, 0, file_r.Length);
-                        zip.Close();
-                        file.Close();
+                        try
+                        {
+                            zip.Read(file_r, 0, file_r.Length);
+                        }
+                        finally
+                        {
+                            zip.Close();
+                            file.Close();
+                        }
                         return file_r;
                     }
                 }
             }
 
+            zip.Close();
+            file.Close();
             throw new Exception("zip: rom not found");
         }
 

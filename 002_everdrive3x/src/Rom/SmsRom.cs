@@ -42,11 +42,11 @@ namespace everdrive3x.Rom
             // An empty Config means no EEPROM writes happen for SMS images.
             config = new byte[0];
 
-            // A length that is not a multiple of 256 gets len % 256 extra zero bytes. Example:
-            // 1000 bytes gives a 1232-byte buffer.
+            // A length that is not a multiple of 256 is zero-padded up to the next one. Example:
+            // 1000 bytes gives a 1024-byte buffer.
             if (len % 256 != 0)
             {
-                bin_data = new byte[len + len % 256];
+                bin_data = new byte[len + 256 - len % 256];
             }
             else
             {

@@ -254,30 +254,36 @@ namespace sega_fusion
 			// the count byte and the table.
 			FileStream out_file = new FileStream(saveFileDialog1.FileName, FileMode.Create);
 
-			// Fusion writes the game names into the loader's own buffer, so the loader Rom is
-			// changed by every pack built.
-			Fusion fusion = new Fusion(romset);
+			try
+			{
+				// Fusion writes the game names into the loader's own buffer, so the loader Rom is
+				// changed by every pack built.
+				Fusion fusion = new Fusion(romset);
 
-			/* write header */
-			out_file.WriteByte((byte)'M');
-			out_file.WriteByte((byte)'D');
-			out_file.WriteByte((byte)'F');
-			out_file.WriteByte((byte)'U');
-			out_file.WriteByte((byte)'S');
-			out_file.WriteByte((byte)(2 + fusion.Header.Length));
-			if (checkBox_game_loader.Checked)
-			{
-				out_file.WriteByte((byte)(SELECT_MODE_LOADER));
+				/* write header */
+				out_file.WriteByte((byte)'M');
+				out_file.WriteByte((byte)'D');
+				out_file.WriteByte((byte)'F');
+				out_file.WriteByte((byte)'U');
+				out_file.WriteByte((byte)'S');
+				out_file.WriteByte((byte)(2 + fusion.Header.Length));
+				if (checkBox_game_loader.Checked)
+				{
+					out_file.WriteByte((byte)(SELECT_MODE_LOADER));
+				}
+				else
+				{
+					out_file.WriteByte((byte)(SELECT_MODE_RESET));
+				}
+				// The count includes the loader when it is in the set.
+				out_file.WriteByte((byte)(romset.GetRomset.Length));
+				out_file.Write(fusion.Header, 0, fusion.Header.Length);
+				out_file.Write(fusion.RomData, 0, fusion.RomData.Length);
 			}
-			else
+			finally
 			{
-				out_file.WriteByte((byte)(SELECT_MODE_RESET));
+				out_file.Close();
 			}
-			// The count includes the loader when it is in the set.
-			out_file.WriteByte((byte)(romset.GetRomset.Length));
-			out_file.Write(fusion.Header, 0, fusion.Header.Length);
-			out_file.Write(fusion.RomData, 0, fusion.RomData.Length);
-			out_file.Close();
 		}
 	}
 }

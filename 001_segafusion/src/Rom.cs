@@ -55,10 +55,11 @@ namespace sega_fusion
 		{
 			byte[] rom_src = null;
 
-			FileStream rom_file = new FileStream(filename, FileMode.Open);
+			FileStream rom_file = new FileStream(filename, FileMode.Open, FileAccess.Read);
 			// 0x2000000 bytes is 32 MiB.
 			if (rom_file.Length > 0x2000000)
 			{
+				rom_file.Close();
 				throw new RomFormatException("file to big");
 			}
 
@@ -95,6 +96,8 @@ namespace sega_fusion
 					break;
 				}
 
+				if (zip_ent == null) break;
+
 				try
 				{
 					// The extension may appear anywhere in the entry name, and matching is
@@ -124,6 +127,12 @@ namespace sega_fusion
 				{
 					continue;
 				}
+				catch (Exception)
+				{
+					zip_st.Close();
+					file_st.Close();
+					throw;
+				}
 
 				rom_name = zip_ent.ToString();
 
@@ -151,8 +160,8 @@ namespace sega_fusion
 
 			// This keeps an image only if its length is a bank times a power of two. 0x100000
 			// halves down to 0x40000 and is kept. 0x180000 ends at 0x30000 and is padded to
-			// 0x200000.
-			while ((size > Romset.BANK_LEN) && (size != Romset.BANK_LEN))
+			// 0x200000. An odd length stops the halving, so 0x80001 is padded to 0x100000.
+			while ((size > Romset.BANK_LEN) && (size != Romset.BANK_LEN) && (size % 2 == 0))
 			{
 				size /= 2;
 			}

@@ -50,7 +50,7 @@ namespace everdrive3x.Hardware
 
             byte[] buffer = new byte[2];
             //tx header
-            buffer[0] = 0x2d;
+            buffer[0] = CmdTable.CMD_NEW;
             //tx cmd code
             buffer[1] = (byte)cmd_code;
 
@@ -65,14 +65,14 @@ namespace everdrive3x.Hardware
         public void rxOk()
         {
             int ok = port.ReadByte();
-            if (ok != 0x6b)
+            if (ok != CmdTable.CMD_OK)
                 throw new Exception("unknown cmd:" + ok + ":" + (char)ok);
         }//rxOk
 
         public void rxOkInf(string inf)
         {
             int ok = port.ReadByte();
-            if (ok != 0x6b)
+            if (ok != CmdTable.CMD_OK)
                 throw new Exception(inf + " : unknown cmd:" + ok + ":" + (char)ok);
         }//rxOkInf
         #endregion cmd
@@ -87,7 +87,7 @@ namespace everdrive3x.Hardware
         {
             while (stop_tx) ;
 
-            tx_buff[0] = 0x2d;
+            tx_buff[0] = CmdTable.CMD_NEW;
             tx_buff[1] = (byte)cmd_code;
 
             port.Write(tx_buff, 0, tx_ptr);

@@ -79,7 +79,7 @@ namespace everdrive3x.Hardware
             try
             {
                 com.Port.ReadTimeout = 10;
-                com.txCmd((byte)'E');
+                com.txCmd(CmdTable.CMD_BOOT_EXIT_BOOT);
                 com.rxCmd();
             }
             catch (Exception) { }
@@ -88,7 +88,7 @@ namespace everdrive3x.Hardware
         public void test()
         {
             com.Port.ReadTimeout = 50;
-            com.txCmd((byte)'t');
+            com.txCmd(CmdTable.CMD_TEST_DEVICE);
             com.rxOkInf("test");
         }
 
@@ -100,7 +100,7 @@ namespace everdrive3x.Hardware
         {
             com.Port.ReadTimeout = 1000;
             com.write32(data_len);
-            com.txData((byte)'u');
+            com.txData(CmdTable.CMD_ERASE_AUTO);
             int i;
             for (i = 0; i < 80; i++)
             {
@@ -120,7 +120,7 @@ namespace everdrive3x.Hardware
         public void erase()
         {
             com.Port.ReadTimeout = 1000;
-            com.txCmd((byte)'e');
+            com.txCmd(CmdTable.CMD_ERASE);
             int i;
             for (i = 0; i < 80; i++)
             {
@@ -141,7 +141,7 @@ namespace everdrive3x.Hardware
         {
             com.Port.ReadTimeout = 1000;
             com.write32(data_len);
-            com.txData((byte)'S');
+            com.txData(CmdTable.CMD_ERASE_BLOCKS);
             int i;
             for (i = 0; i < 80; i++)
             {
@@ -165,7 +165,7 @@ namespace everdrive3x.Hardware
         {
             com.Port.ReadTimeout = 2000;
             com.write16(len);
-            com.txData((byte)'d');
+            com.txData(CmdTable.CMD_DUMP_BLOCK);
 
             com.rxData(len);
             return com.read(len);
@@ -176,21 +176,21 @@ namespace everdrive3x.Hardware
             com.Port.ReadTimeout = 2000;
             com.write16(len);
             com.write(src, offset, len);
-            com.txData((byte)'p');
+            com.txData(CmdTable.CMD_PROG_BLOCK);
             com.rxOkInf("writeBlock");
         }
 
         public void unlockByPass()
         {
             com.Port.ReadTimeout = 100;
-            com.txCmd((byte)'b');
+            com.txCmd(CmdTable.CMD_UNLOCK_BYPASS);
             com.rxOkInf("unlockByPass");
         }
 
         public void resetByPass()
         {
             com.Port.ReadTimeout = 100;
-            com.txCmd((byte)'B');
+            com.txCmd(CmdTable.CMD_RESET_BYPASS);
             com.rxOkInf("resetByPass");
         }
 
@@ -198,7 +198,7 @@ namespace everdrive3x.Hardware
         {
             com.Port.ReadTimeout = 100;
             com.write32(addr);
-            com.txData((byte)'a');
+            com.txData(CmdTable.CMD_SET_ADDR);
             com.rxOkInf("setAddr");
         }
 
@@ -207,7 +207,7 @@ namespace everdrive3x.Hardware
             com.Port.ReadTimeout = 100;
             com.write8(addr);
             com.write8(val);
-            com.txData((byte)'w');
+            com.txData(CmdTable.CMD_WRITE_EEPROM);
             com.rxOkInf("writeEeprom");
         }
 
@@ -215,7 +215,7 @@ namespace everdrive3x.Hardware
         {
             com.Port.ReadTimeout = 100;
             com.write8(addr);
-            com.txData((byte)'r');
+            com.txData(CmdTable.CMD_READ_EEPROM);
             com.rxOkInf("readEeprom");
             com.rxData(1);
             return com.read8();
@@ -227,14 +227,14 @@ namespace everdrive3x.Hardware
         /// </summary>
         public void reset()
         {
-            com.txCmd((byte)'R');
+            com.txCmd(CmdTable.CMD_RESET);
             com.rxOkInf("reset");
         }
 
         public int getDeviceID()
         {
             com.Port.ReadTimeout = 100;
-            com.txCmd((byte)'n');
+            com.txCmd(CmdTable.CMD_DEVICE_ID);
             com.rxOkInf("getDeviceID");
             com.rxData(2);
             return com.read16();
@@ -243,7 +243,7 @@ namespace everdrive3x.Hardware
         public int getFirmwareVersion()
         {
             com.Port.ReadTimeout = 100;
-            com.txCmd((byte)'v');
+            com.txCmd(CmdTable.CMD_FIRM_VERSION);
             com.rxOkInf("getFirmwareVersion");
             com.rxData(2);
             return com.read16();
@@ -254,21 +254,21 @@ namespace everdrive3x.Hardware
         public void bootEnterProgMode()
         {
             com.Port.ReadTimeout = 100;
-            com.txCmd((byte)'m');
+            com.txCmd(CmdTable.CMD_BOOT_ENTER_PROG_MODE);
             com.rxOkInf("bootEnterProgMode");
         }
 
         public void bootErase()
         {
             com.Port.ReadTimeout = 6000;
-            com.txCmd((byte)'c');
+            com.txCmd(CmdTable.CMD_BOOT_ERASE);
             com.rxOkInf("bootErase");
         }
 
         public void bootReadPage(byte[] buff, int offset, int page_len)
         {
             com.Port.ReadTimeout = 5000;
-            com.txCmd((byte)'g');
+            com.txCmd(CmdTable.CMD_BOOT_READ);
             com.rxOkInf("bootReadPage");
             com.rxData(page_len);
             com.read(buff, offset, page_len);
@@ -278,14 +278,14 @@ namespace everdrive3x.Hardware
         {
             com.Port.ReadTimeout = 2000;
             com.write(bin, offset, page_len);
-            com.txData((byte)'f');
+            com.txData(CmdTable.CMD_BOOT_WRITE_PAGE);
             com.rxOkInf("bootWritePage");
         }
 
         public int bootPageSize()
         {
             com.Port.ReadTimeout = 500;
-            com.txCmd((byte)'z');
+            com.txCmd(CmdTable.CMD_BOOT_PAGE_SIZE);
             com.rxOkInf("bootPageSize");
             com.rxData(2);
             return com.read16();
@@ -294,7 +294,7 @@ namespace everdrive3x.Hardware
         public int bootAppEnd()
         {
             com.Port.ReadTimeout = 500;
-            com.txCmd((byte)'A');
+            com.txCmd(CmdTable.CMD_BOOT_APP_END);
             com.rxOkInf("bootAppEnd");
             com.rxData(2);
             return com.read16();
@@ -310,7 +310,7 @@ namespace everdrive3x.Hardware
             com.Port.ReadTimeout = 100;
             com.write32(offset);
             com.write32(len);
-            com.txData((byte)'C');
+            com.txData(CmdTable.CMD_CRC_FOR_AREA);
             com.rxOkInf("calcCrcForArea");
             com.Port.ReadTimeout = 2000;
             int i;

@@ -17,7 +17,7 @@ namespace everdrive3x.Hardware
 
         public String Name
         {
-            get { return "UNKNOWN"; }
+            get { return DeviceList.NAME_UNKNOWN; }
         }
 
         public int MemorySize 
@@ -27,12 +27,12 @@ namespace everdrive3x.Hardware
 
         public String PlatformName
         {
-            get { return "UNKNOWN"; }
+            get { return PlatformList.NAME_UNKNOWN; }
         }
 
         public int PlatformID
         {
-            get { return 0; }
+            get { return PlatformList.ID_UNKNOWN; }
         }
 
         public int FirmwareVersion
@@ -42,7 +42,7 @@ namespace everdrive3x.Hardware
 
         public int ID
         {
-            get { return 0; }
+            get { return DeviceList.ID_UNKNOWN; }
         }
 
         public bool MultiGameSupport

@@ -18,12 +18,12 @@ namespace everdrive3x.Hardware
 
         public override String Name
         {
-            get { return "ED-32-R2"; }
+            get { return DeviceList.NAME_ED32R2; }
         }
 
         public override int ID
         {
-            get { return 6; }
+            get { return DeviceList.ID_ED32R2; }
         }
     }
 }

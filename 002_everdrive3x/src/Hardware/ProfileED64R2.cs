@@ -17,7 +17,7 @@ namespace everdrive3x.Hardware
 
         public virtual String Name
         {
-            get { return "ED-64-R2"; }
+            get { return DeviceList.NAME_ED64R2; }
         }
 
         public virtual int MemorySize 
@@ -27,12 +27,12 @@ namespace everdrive3x.Hardware
 
         public String PlatformName
         {
-            get { return "SEGA"; }
+            get { return PlatformList.NAME_SEGA; }
         }
 
         public int PlatformID
         {
-            get { return 1; }
+            get { return PlatformList.ID_SEGA; }
         }
 
         public int FirmwareVersion
@@ -42,7 +42,7 @@ namespace everdrive3x.Hardware
 
         public virtual int ID
         {
-            get { return 5; }
+            get { return DeviceList.ID_ED64R2; }
         }
 
         public bool MultiGameSupport

@@ -18,7 +18,7 @@ namespace everdrive3x.Hardware
         {
             get
             {
-                return "NUS programmer";
+                return DeviceList.NAME_NUS_PROG;
             }
         }
 
@@ -35,7 +35,7 @@ namespace everdrive3x.Hardware
         {
             get
             {
-                return "N64";
+                return PlatformList.NAME_N64;
             }
         }
 
@@ -43,7 +43,7 @@ namespace everdrive3x.Hardware
         {
             get
             {
-                return 2;
+                return PlatformList.ID_N64;
             }
         }
 
@@ -59,7 +59,7 @@ namespace everdrive3x.Hardware
         {
             get
             {
-                return 0x07;
+                return DeviceList.ID_NUS_PROG;
             }
         }
 

@@ -17,7 +17,7 @@ namespace everdrive3x.Hardware
 
         public String Name
         {
-            get { return "SNES-64"; }
+            get { return DeviceList.NAME_SNES_64; }
         }
 
         public int MemorySize 
@@ -27,12 +27,12 @@ namespace everdrive3x.Hardware
 
         public String PlatformName
         {
-            get { return "SNES"; }
+            get { return PlatformList.NAME_SNES; }
         }
 
         public int PlatformID
         {
-            get { return 3; }
+            get { return PlatformList.ID_SNES; }
         }
 
         public int FirmwareVersion
@@ -42,7 +42,7 @@ namespace everdrive3x.Hardware
 
         public int ID
         {
-            get { return 8; }
+            get { return DeviceList.ID_SNES64; }
         }
 
         public bool MultiGameSupport

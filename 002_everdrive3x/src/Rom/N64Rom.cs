@@ -1,5 +1,6 @@
 using System;
 using everdrive3x.Misc;
+using everdrive3x.Hardware;
 
 namespace everdrive3x.Rom
 {
@@ -40,7 +41,7 @@ namespace everdrive3x.Rom
                 flipBytes(bin_data);
             }
 
-            platform = "N64";
+            platform = PlatformList.NAME_N64;
             config = new byte[1];
             config[0] = SELECT_MODE_NO;
             // declarated_size is never assigned here, so DeclaratedSize stays 0 for N64 images.

@@ -16,9 +16,9 @@ namespace everdrive3x.Rom
         {
             switch (device.Profile.PlatformID)
             {
-                case 1:
+                case PlatformList.ID_SEGA:
                     return "bin";
-                case 2:
+                case PlatformList.ID_N64:
                     return "z64";
                 default:
                     return "dat";

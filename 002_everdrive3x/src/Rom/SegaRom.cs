@@ -1,5 +1,6 @@
 using System;
 using everdrive3x.Misc;
+using everdrive3x.Hardware;
 
 namespace everdrive3x.Rom
 {
@@ -76,7 +77,7 @@ namespace everdrive3x.Rom
 
             rom_name = "GAME PACK";
             declarated_size = bin_data.Length;
-            platform = "SEGA";
+            platform = PlatformList.NAME_SEGA;
         }
 
         /// <summary>
@@ -126,7 +127,7 @@ namespace everdrive3x.Rom
             // 0 then keeps it even, e.g. 0x7FFFF gives 0x80000.
             declarated_size = (getInt(bin_data, 0x1A4) + 1);
             declarated_size &= ~0x1;
-            platform = "SEGA";
+            platform = PlatformList.NAME_SEGA;
         }
 
         void loadBin(byte[] src, int offset, int len)
@@ -139,7 +140,7 @@ namespace everdrive3x.Rom
             rom_name = DataTool.getHeaderString(bin_data, 0x150, 48);
             declarated_size = (getInt(bin_data, 0x1A4) + 1);
             declarated_size &= ~0x1;
-            platform = "SEGA";
+            platform = PlatformList.NAME_SEGA;
         }
 
         void loadUnknown(byte[] src, int offset, int len)

@@ -1,4 +1,5 @@
 using System;
+using everdrive3x.Hardware;
 
 namespace everdrive3x.Rom
 {
@@ -60,7 +61,7 @@ namespace everdrive3x.Rom
             // Clearing bit 0 makes the declared size even.
             declarated_size = declarated_size & ~1;
 
-            platform = "SEGA MASETER SYSTEM";
+            platform = PlatformList.NAME_SMS;
         }
 
         public static string getRomType(byte[] src, int offset, int len)

@@ -1,5 +1,6 @@
 using System;
 using everdrive3x.Misc;
+using everdrive3x.Hardware;
 
 
 namespace everdrive3x.Rom
@@ -39,7 +40,7 @@ namespace everdrive3x.Rom
                     Array.Copy(src, offset + copier, bin_data, 0, bin_data.Length);
                     rom_name = DataTool.getHeaderString(bin_data, header, 21);
                     declarated_size = 1024 << bin_data[header + 0x17];
-                    platform = "SNES";
+                    platform = PlatformList.NAME_SNES;
                     // country 0 is Japan, 1 North America, the others PAL countries
                     int country = bin_data[header + 0x19];
                     rom_region = country == 0 ? "J" : country == 1 ? "U" : "E";

@@ -105,8 +105,8 @@ namespace everdrive3x.Fusion
             for (i = 0; i < list.Length; i++)
             {
                 arr_start[i] = (byte)idx;
-                arr_start[i + MAX_NAME_LEN] = (byte)(list[i].Binary.Length / (256 * 1024));
-                idx += (list[i].Binary.Length / (256 * 1024) );
+                arr_start[i + MAX_NAME_LEN] = (byte)(list[i].Binary.Length / FusionRomset.BANK_LEN);
+                idx += (list[i].Binary.Length / FusionRomset.BANK_LEN );
             }
 
             for (i = 0; i < list.Length; i++)

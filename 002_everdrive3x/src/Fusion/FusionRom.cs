@@ -148,9 +148,9 @@ namespace everdrive3x.Fusion
             byte[] src = loadSegaRom(res);
             byte[] result;
 
-            if (src.Length < 256 * 1024)
+            if (src.Length < FusionRomset.BANK_LEN)
             {
-                result = new byte[256 * 1024];
+                result = new byte[FusionRomset.BANK_LEN];
 
                 Array.Copy(src, 0, result, 0, src.Length);
                 return result;
@@ -160,11 +160,11 @@ namespace everdrive3x.Fusion
 
             // Halving lands exactly on 256 KiB only when the length is 256 KiB times a power of
             // two. An odd length stops it, so 512 KiB + 1 is padded to 1 MiB.
-            for (; size > 256 * 1024 && size != (256 * 1024) && size % 2 == 0; size >>= 1) { }
+            for (; size > FusionRomset.BANK_LEN && size != FusionRomset.BANK_LEN && size % 2 == 0; size >>= 1) { }
 
-            if (size != (256 * 1024))
+            if (size != FusionRomset.BANK_LEN)
             {
-                size = 256 * 1024;
+                size = FusionRomset.BANK_LEN;
 
                 for (; size < src.Length; size <<= 1) { }
 
@@ -199,8 +199,8 @@ namespace everdrive3x.Fusion
             // partial block.
             long rom_size = (rom_src.Length - (512)) / (16 * 1024);
 
-            int real_size_420 = rom_src[0] & 0xff;
-            int real_size_400 = rom_src[1] & 0xff;
+            int smd_blocks = rom_src[0] & 0xff;
+            int smd_type = rom_src[1] & 0xff;
 
             int idx_a = 0;
             int idx_b = 0;
@@ -208,7 +208,7 @@ namespace everdrive3x.Fusion
             byte[] cur = new byte[16 * 1024];
             int count = 0;
 
-            if ((real_size_420 == (int)rom_size) && (real_size_400 == 0x03))
+            if ((smd_blocks == rom_size) && (smd_type == 0x03))
             {
                 mode = MODE_GENESIS;
             }
@@ -285,7 +285,7 @@ namespace everdrive3x.Fusion
             {
                 rom_name = value.Trim();
 
-                if (rom_name.Length >= 32)
+                if (rom_name.Length >= FusionApp.MAX_NAME_LEN)
                 {
                     rom_name = rom_name.Substring(0, 28);
                     rom_name += "...";
@@ -360,7 +360,7 @@ namespace everdrive3x.Fusion
             string tmp_str = new string(tmp);
             tmp_str = tmp_str.Trim();
             
-            if (tmp_str.Length >= 32)
+            if (tmp_str.Length >= FusionApp.MAX_NAME_LEN)
             {
                 tmp_str = tmp_str.Substring(0, 28);
                 tmp_str += "...";

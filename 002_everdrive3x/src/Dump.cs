@@ -191,7 +191,7 @@ namespace everdrive3x
             String speed = "";
             String time = "";
             String size = "";
-            long speed_itog;
+            long elapsed_ms;
             long prc = 0;
 
             while (thread_state)
@@ -203,17 +203,16 @@ namespace everdrive3x
                     prc = (bytes_recive * 100) / (dump_size + 1);
                     // Elapsed milliseconds up to the last received block, with a minimum of 1 to
                     // avoid dividing by zero. For example, 2 MB in 4000 ms gives 512 KB/s.
-                    speed_itog = (last_dump_time - start_time).Ticks / 10000;
-                    if (speed_itog < 1)
-                        speed_itog = 1;
-                    speed = "" + (((bytes_recive * 1000) / speed_itog) / 1024);
+                    elapsed_ms = (last_dump_time - start_time).Ticks / 10000;
+                    if (elapsed_ms < 1)
+                        elapsed_ms = 1;
+                    speed = "" + (((bytes_recive * 1000) / elapsed_ms) / 1024);
                     time = (DateTime.Now - start_time).Minutes + ":" + (DateTime.Now - start_time).Seconds;
                     size = "" + (bytes_recive / 1024);
                     size = size + "kb";
 
                     if (thread_state)
-                        if (thread_state)
-                            main_form.stateUpdate((int)prc + 1, speed, time, size);
+                        main_form.stateUpdate((int)prc + 1, speed, time, size);
 
                     if (thread_state)
                         Thread.Sleep(200);

@@ -108,7 +108,7 @@ namespace everdrive3x
             this.button_detect.TabIndex = 5;
             this.button_detect.Text = "detect device";
             this.button_detect.UseVisualStyleBackColor = true;
-            this.button_detect.Click += new System.EventHandler(this.button3_Click);
+            this.button_detect.Click += new System.EventHandler(this.button_detect_Click);
             // 
             // groupBox1
             // 

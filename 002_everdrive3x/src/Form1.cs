@@ -191,7 +191,7 @@ namespace everdrive3x
             thread.Start();
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void button_detect_Click(object sender, EventArgs e)
         {
             Thread thread = new Thread(new ThreadStart(tool_box.detectDevice));
             thread.Start();

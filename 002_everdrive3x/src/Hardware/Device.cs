@@ -21,7 +21,7 @@ namespace everdrive3x.Hardware
             
             // The bootloader does not report a device ID, so ID 0 is used and ProfileDefault is
             // always chosen for it.
-            int dev_id = boot_loader ? 0 : control.getDeviceID();
+            int dev_id = boot_loader ? DeviceList.ID_UNKNOWN : control.getDeviceID();
             int firmware_v = control.getFirmwareVersion();
 
             switch (dev_id)

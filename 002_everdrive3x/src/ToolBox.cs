@@ -396,8 +396,7 @@ namespace everdrive3x
                 main.addToConsole("save...");
 
                 Misc.HexFile firmware = Misc.HexFile.makeFromBunary(data, 0, data.Length);
-                string name = main.saveFileDialog_hex.FileName;
-                FileStream f = File.Create(name);
+                FileStream f = File.Create(main.saveFileDialog_hex.FileName);
                 try
                 {
                     f.Write(firmware.toHex(), 0, firmware.toHex().Length);

@@ -48,12 +48,12 @@ namespace everdrive3x.Misc
             int h_l = file.ReadByte();
             int h_h = file.ReadByte();
 
-            if (h_l >= '0' && h_l <= '9') h_l = (byte)(h_l - '0');
-            else if (h_l >= 'A' && h_l <= 'F') h_l = (byte)(h_l - 55);
+            if (h_l >= '0' && h_l <= '9') h_l = h_l - '0';
+            else if (h_l >= 'A' && h_l <= 'F') h_l = h_l - 55;
             else throw new Exception("bad hex string: " + h_l);
 
-            if (h_h >= '0' && h_h <= '9') h_h = (byte)(h_h - '0');
-            else if (h_h >= 'A' && h_h <= 'F') h_h = (byte)(h_h - 55);
+            if (h_h >= '0' && h_h <= '9') h_h = h_h - '0';
+            else if (h_h >= 'A' && h_h <= 'F') h_h = h_h - 55;
             else throw new Exception("bad hex string: " + h_h);
 
             return (h_l << 4) | (h_h & 0xF);
@@ -96,8 +96,7 @@ namespace everdrive3x.Misc
                 str[i] = (char)src[offset++];
             }
 
-            String ret = new String(str, 0, len);
-            return ret.Trim();
+            return new String(str, 0, len).Trim();
         }
     }
 }

@@ -150,7 +150,6 @@ namespace everdrive3x.Rom
             bin_data = new byte[len];
             Array.Copy(src, offset, bin_data, 0, len);
             rom_type = "unknown";
-            rom_type = "unknown";
             declarated_size = 0;
             platform = "unknown";
             rom_name = "unknown";

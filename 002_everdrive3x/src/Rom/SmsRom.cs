@@ -74,7 +74,7 @@ namespace everdrive3x.Rom
 
                 for (int i = 0; i < check_str.Length; i++)
                 {
-                    if (((byte)check_str[i]) != src[32768 + i - 16])
+                    if (check_str[i] != src[32768 + i - 16])
                     {
                         state = false;
                         break;
@@ -89,7 +89,7 @@ namespace everdrive3x.Rom
                 state = true;
                 for (int j = 0; j < check_str.Length; j++)
                 {
-                    if (((byte)check_str[j]) != src[32768 + j - 16 + 512])
+                    if (check_str[j] != src[32768 + j - 16 + 512])
                     {
                         state = false;
                         break;

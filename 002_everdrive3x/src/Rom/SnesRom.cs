@@ -64,7 +64,7 @@ namespace everdrive3x.Rom
             crc |= (ushort)((data[offset++] & 0xFF) << 8);
             crc |= (ushort)((data[offset++] & 0xFF));
 
-            crc_neg = (ushort)((data[offset++] & 0xFF) << 8); ;
+            crc_neg = (ushort)((data[offset++] & 0xFF) << 8);
             crc_neg |= (ushort)((data[offset++] & 0xFF));
             crc_neg ^= 0xFFFF;
 

@@ -269,11 +269,11 @@ namespace sega_fusion
 				out_file.WriteByte((byte)(2 + fusion.Header.Length));
 				if (checkBox_game_loader.Checked)
 				{
-					out_file.WriteByte((byte)(SELECT_MODE_LOADER));
+					out_file.WriteByte(SELECT_MODE_LOADER);
 				}
 				else
 				{
-					out_file.WriteByte((byte)(SELECT_MODE_RESET));
+					out_file.WriteByte(SELECT_MODE_RESET);
 				}
 				// The count includes the loader when it is in the set.
 				out_file.WriteByte((byte)(romset.GetRomset.Length));

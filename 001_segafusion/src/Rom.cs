@@ -145,8 +145,7 @@ namespace sega_fusion
 
 		private byte[] loadRom(byte[] res)
 		{
-			byte[] rom = null;
-			rom = loadSegaRom(res);
+			byte[] rom = loadSegaRom(res);
 
 			// Images under one bank are zero-padded to exactly 0x40000 bytes.
 			if (rom.Length < Romset.BANK_LEN)
@@ -204,8 +203,8 @@ namespace sega_fusion
 			// blocks.
 			len = (rom_src.Length - 0x200) / 0x4000;
 
-			int test1 = rom_src[0] & 0xFF;
-			int test2 = rom_src[1] & 0xFF;
+			int smd_blocks = rom_src[0] & 0xFF;
+			int smd_type = rom_src[1] & 0xFF;
 
 			int even = 0;
 			int odd = 0;
@@ -216,7 +215,7 @@ namespace sega_fusion
 
 			// A file counts as SMD only when byte 0 equals the block count and byte 1 is 3. Every
 			// other file is taken as plain binary.
-			if ((test1 == len && test2 == 3))
+			if ((smd_blocks == len && smd_type == 3))
 			{
 				format = SEGA_SMD_FORMAT;
 			}
@@ -307,8 +306,7 @@ namespace sega_fusion
 			{
 				name[i] = (char)rom_binary[0x150 + i];
 			}
-			String str = new String(name).Trim();
-			return str;
+			return new String(name).Trim();
 		}
 
 		public bool IsLoader
